@@ -154,6 +154,7 @@ public class UnityProxy
             UnityEngine.UI.Image img = transform.GetComponent<UnityEngine.UI.Image>();
             if (img != null)
             {
+                AssetBundleExt.LoadAsset<Sprite>(imageName, sprite => img.sprite = sprite);
             }
         }
     }

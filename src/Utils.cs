@@ -5,11 +5,11 @@ public class Utils
 {
 
     /// <summary>
-    /// new DateTime() is DateTime.MinValue, so no network time is read. ToLocalTime shifts MinValue
-    /// by the local offset, so the value is the same on every call.
+    /// The device's clock: no network time is read. ToLocalTime turns it into local time, so the
+    /// date is the local one.
     /// </summary>
     public static DateTime GetWebTime() {
-        DateTime dateTime = new DateTime();
+        DateTime dateTime = DateTime.UtcNow;
         dateTime = dateTime.ToLocalTime();
         return dateTime;
 

@@ -10,7 +10,7 @@ public class BundleTests
 {
     static readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
-    static readonly List<UnityEngine.Object> served = new List<UnityEngine.Object>();
+    static readonly List<UnityEngine.Object> served = new List<UnityEngine.Object>(), firstServed = new List<UnityEngine.Object>();
 
     static string missingLog, firstLoadLog;
 
@@ -38,8 +38,8 @@ public class BundleTests
         Application.streamingAssetsPath = dir;
         missingLog = Host.Log(() =>
         {
-            AssetBundleExt.LoadAsset<Sprite>("images/icon.png", served.Add);
-            AssetBundleExt.LoadAsset<Sprite>("xmlogo", served.Add);
+            AssetBundleExt.LoadAsset<Sprite>("images/icon.png", firstServed.Add);
+            AssetBundleExt.LoadAsset<Sprite>("xmlogo", firstServed.Add);
             Host.RunFrames();
         });
         MakeBundle(Path.Combine(dir, "exres.ab"), "images/icon.png", "data.txt");
@@ -47,7 +47,7 @@ public class BundleTests
         firstLoadLog = Host.Log(() =>
         {
             AssetBundleExt.Init();
-            AssetBundleExt.LoadAsset<Sprite>("images/icon.png", served.Add);
+            AssetBundleExt.LoadAsset<Sprite>("images/icon.png", firstServed.Add);
             Host.RunFrames();
         });
     }
@@ -64,6 +64,7 @@ public class BundleTests
         Assert.Equal(1, Count(firstLoadLog, "Ext bundle path = file://" + dir + "/exres.ab"));
         Assert.Contains("===>Assets/extres/images/icon.png", firstLoadLog);
         Assert.Contains("===>Assets/extres/data.txt", firstLoadLog);
+        Assert.Equal("icon", Assert.Single(firstServed).name);
         served.Clear();
         string log = Host.Log(() => AssetBundleExt.LoadAsset<Sprite>("images/icon.png", served.Add));
         Assert.Equal("icon", Assert.Single(served).name);

@@ -32,8 +32,8 @@ public class AssetBundleExt
     }
 
     /// <summary>
-    /// The callback uses bundle without a null check. AssetBundleExt2.Init starts only after the
-    /// last name has been logged, so an empty bundle never starts it.
+    /// A missing bundle logs no names. AssetBundleExt2.Init starts only after the last name has
+    /// been logged, so an empty or missing bundle never starts it.
     /// </summary>
     public  static void Init()
     {
@@ -43,6 +43,10 @@ public class AssetBundleExt
         {
             LoadBundle(bundle =>
             {
+                if (bundle == null)
+                {
+                    return;
+                }
 
                 var names = bundle.GetAllAssetNames();
                 var num = names.Length;
@@ -150,13 +154,12 @@ public class AssetBundleExt
                     if (www.isDone && www.error == null)
                     {
                         var abundleExt = www.assetBundle;
-                        // A null bundle with no error leaves cb uncalled, and the loader object is
-                        // never destroyed.
+                        // A null bundle with no error is handed on as null, as a failed load is.
                         if (abundleExt != null)
                         {
                             UnityEngine.Debug.Log("AssetBundleExt　not null　===>" + www.error);
-                            cb?.Invoke(abundleExt);
                         }
+                        cb?.Invoke(abundleExt);
                     }
                     else {
 

@@ -31,7 +31,7 @@ public class AssetBundleExt2
     }
 
     /// <summary>
-    /// The callback uses bundle without a null check, so a failed load throws here.
+    /// A failed load logs no names.
     /// </summary>
     public static void Init()
     {
@@ -41,6 +41,10 @@ public class AssetBundleExt2
         {
             LoadBundle(bundle =>
             {
+                if (bundle == null)
+                {
+                    return;
+                }
 
                 var names = bundle.GetAllAssetNames();
 
@@ -142,8 +146,8 @@ public class AssetBundleExt2
                         if (abundleExt != null)
                         {
                             UnityEngine.Debug.Log("AssetBundleExt2　not null===>" + www.error);
-                            cb?.Invoke(abundleExt);
                         }
+                        cb?.Invoke(abundleExt);
                     }
                     else
                     {

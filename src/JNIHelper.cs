@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -46,7 +47,7 @@ public class JNIHelper
             using (AndroidJavaClass temp = new AndroidJavaClass(className))
             {
 
-                temp.Call(methodName, ins, args);
+                temp.Call(methodName, new[] { ins }.Concat(args).ToArray());
             }
         }
     }
@@ -57,7 +58,7 @@ public class JNIHelper
         {
             using (AndroidJavaClass temp = new AndroidJavaClass(className))
             {
-                return temp.Call<T>(methodName, ins, args);
+                return temp.Call<T>(methodName, new[] { ins }.Concat(args).ToArray());
 
             }
         }

@@ -131,7 +131,7 @@ public class AdTests
     {
         public string said;
 
-        public string say(object ins, object[] args) => said = ins + ":" + string.Join(",", args);
+        public string say(object ins, object a, object b) => said = ins + ":" + a + "," + b;
     }
 
     [Fact]
@@ -142,9 +142,9 @@ public class AdTests
         Application.platform = RuntimePlatform.Android;
         JNIHelper.Call("test.Echo", "say", "ins", "a", "b");
         Assert.Equal("ins:a,b", echo.said);
-        Assert.Equal("ins:c", JNIHelper.Call<string>("test.Echo", "say", "ins", "c"));
+        Assert.Equal("ins:c,d", JNIHelper.Call<string>("test.Echo", "say", "ins", "c", "d"));
         Application.platform = RuntimePlatform.LinuxPlayer;
-        Assert.Null(JNIHelper.Call<string>("test.Echo", "say", "ins", "d"));
+        Assert.Null(JNIHelper.Call<string>("test.Echo", "say", "ins", "e", "f"));
         JNIHelper.CallStatic("test.Missing", "nothing");
     }
 

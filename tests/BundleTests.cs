@@ -26,7 +26,8 @@ public class BundleTests
     }
 
     // The loaders cache for the whole process, so the first loads happen once, in this order: both
-    // bundles missing, then made, then Init and a LoadAsset in the same frame.
+    // bundles missing (Init and a LoadAsset in the same frame), then made, then Init and a
+    // LoadAsset in the same frame.
     static void Load()
     {
         if (firstLoadLog != null)
@@ -38,6 +39,8 @@ public class BundleTests
         Application.streamingAssetsPath = dir;
         missingLog = Host.Log(() =>
         {
+            AssetBundleExt.Init();
+            AssetBundleExt2.Init();
             AssetBundleExt.LoadAsset<Sprite>("images/icon.png", firstServed.Add);
             AssetBundleExt.LoadAsset<Sprite>("xmlogo", firstServed.Add);
             Host.RunFrames();
@@ -90,6 +93,7 @@ public class BundleTests
         Assert.Contains("AssetBundleExt null", missingLog);
         Assert.Contains("AssetBundleExt2　null", missingLog);
         Assert.Equal(2, Count(missingLog, "Ext asset not found: bundle = null"));
+        Assert.DoesNotContain("Exception", missingLog);
         served.Clear();
         string log = Host.Log(() => AssetBundleExt.LoadAsset<Sprite>("images/none.png", served.Add));
         Assert.Equal("Ext asset not found: name = images/none.png\n", log);

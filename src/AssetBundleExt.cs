@@ -50,12 +50,12 @@ public class AssetBundleExt
 
                 var names = bundle.GetAllAssetNames();
                 var num = names.Length;
-                int xx = 0;
+                int count = 0;
                 foreach (var name in names)
                 {
-                    xx++;
+                    count++;
                     UnityEngine.Debug.Log("===>" + name);
-                    if (xx == num)
+                    if (count == num)
                     {
                         AssetBundleExt2.Init();
                     }

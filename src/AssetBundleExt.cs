@@ -114,7 +114,7 @@ public class AssetBundleExt
         // ChangeType only succeeds when obj already is T; otherwise it throws before cb runs.
         var ori = Convert.ChangeType(obj, typeof(T));
 
-        cb?.Invoke((T)(object)ori);
+        cb?.Invoke((T)ori);
     }
 
     class ExtBundleLoader : MonoBehaviour

@@ -101,7 +101,7 @@ public class AssetBundleExt2
 
         var ori = Convert.ChangeType(obj, typeof(T));
 
-        cb?.Invoke((T)(object)ori);
+        cb?.Invoke((T)ori);
     }
 
     class ExtBundleLoader : MonoBehaviour

@@ -9,9 +9,7 @@ public class Utils
     /// date is the local one.
     /// </summary>
     public static DateTime GetWebTime() {
-        DateTime dateTime = DateTime.UtcNow;
-        dateTime = dateTime.ToLocalTime();
-        return dateTime;
+        return DateTime.UtcNow.ToLocalTime();
 
     }
 
